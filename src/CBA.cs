@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SevenZip;
+using SharpSevenZip;
+using SharpSevenZip.EventArguments;
 using System.IO;
 using System.Collections.ObjectModel;
 using System.Reflection;
@@ -42,7 +43,7 @@ namespace PelsaNo.ComicBookArchiveReader
 
             if ((ext == ".cbr") || (ext == ".cbz") || (ext == ".cbt"))
             {
-                using (SevenZipExtractor arch = new SevenZipExtractor(fileName))
+                using (SharpSevenZipExtractor arch = new SharpSevenZipExtractor(fileName))
                 {
                     arch.FileExtractionFinished += new EventHandler<FileInfoEventArgs>(arch_FileExtractionFinished);
 

@@ -6,7 +6,7 @@ using System.IO;
 using Microsoft.Win32;
 using System.Windows.Media.Imaging;
 using System.Windows.Input;
-using SevenZip;
+using SharpSevenZip;
 
 namespace PelsaNo.ComicBookArchiveReader {
     /// <summary>
@@ -284,10 +284,10 @@ namespace PelsaNo.ComicBookArchiveReader {
         private void GenerateArchive(List<string> fileNames, string outputFileName) {
             this.Cursor = Cursors.Wait;
 
-            SevenZipCompressor compressor = new SevenZipCompressor();
+            SharpSevenZipCompressor compressor = new SharpSevenZipCompressor();
             compressor.ArchiveFormat = OutArchiveFormat.Zip;
-            compressor.CompressionLevel = SevenZip.CompressionLevel.High;
-            compressor.CompressionMode = SevenZip.CompressionMode.Create;
+            compressor.CompressionLevel = SharpSevenZip.CompressionLevel.High;
+            compressor.CompressionMode = SharpSevenZip.CompressionMode.Create;
             compressor.DirectoryStructure = true;
             compressor.IncludeEmptyDirectories = false;
 

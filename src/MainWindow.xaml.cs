@@ -7,7 +7,6 @@ namespace PelsaNo.ComicBookArchiveReader
     using System.Threading;
     using System.IO;
     using System.Windows.Threading;
-    using PelsaNo.ComicBookArchives;
     using System.Windows.Media.Animation;
     using PelsaNo.ComicBookArchiveReader.Properties;
     using Microsoft.Win32;
