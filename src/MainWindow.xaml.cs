@@ -527,8 +527,11 @@ namespace PelsaNo.ComicBookArchiveReader
                 case Key.F1:
                     this.cmHelp_Click(null, null);
                     break;
-                case Key.End:
                 case Key.Home:
+                    this.GoToIndex(0);
+                    break;
+                case Key.End:
+                    this.GoToIndex(this.lbFiles.Items.Count - 1);
                     break;
             }
             if (toBeStarted != null)
@@ -615,6 +618,14 @@ namespace PelsaNo.ComicBookArchiveReader
 
         private void cmHelp_Click(object sender, RoutedEventArgs e)
         {
+            string help = "Open a book with Open..., by dropping a .cbr or .cbz file on the window, or by giving its path on the command line." + Environment.NewLine + Environment.NewLine
+                + "Arrow keys and mouse wheel: previous and next page" + Environment.NewLine
+                + "Page Up and Page Down: ten pages back and forward" + Environment.NewLine
+                + "Home and End: first and last page" + Environment.NewLine
+                + "Ctrl+O: show the overview" + Environment.NewLine
+                + "Ctrl+A: create an archive" + Environment.NewLine
+                + "F1: show this help";
+            MessageBox.Show(this, help, "Help", MessageBoxButton.OK, MessageBoxImage.Information);
         }
 
         private void Window_DragEnter(object sender, DragEventArgs e)
