@@ -639,8 +639,7 @@ namespace PelsaNo.ComicBookArchiveReader
         }
 
         /// <summary>
-        /// Allows a copy only when at least one dropped path ends in .cbr or .cbz. The comparison
-        /// is case-sensitive, so .CBZ is refused.
+        /// Allows a copy only when at least one dropped path ends in .cbr or .cbz, in any case.
         /// </summary>
         private static void CheckDragParameters(DragEventArgs e)
         {
@@ -653,7 +652,8 @@ namespace PelsaNo.ComicBookArchiveReader
                 foreach (string fileName in files)
                 {
                     FileInfo fi = new FileInfo(fileName);
-                    if (fi.Extension == ".cbr" || (fi.Extension == ".cbz"))
+                    string ext = fi.Extension.ToLower();
+                    if (ext == ".cbr" || (ext == ".cbz"))
                     {
                         allowDrop = true;
                     }
@@ -676,7 +676,8 @@ namespace PelsaNo.ComicBookArchiveReader
             foreach (string f in files)
             {
                 FileInfo fi = new FileInfo(f);
-                if (fi.Extension == ".cbr" || (fi.Extension == ".cbz"))
+                string ext = fi.Extension.ToLower();
+                if (ext == ".cbr" || (ext == ".cbz"))
                 {
                     fileName = f;
                 }
