@@ -88,7 +88,9 @@ namespace PelsaNo.ComicBookArchiveReader
         {
             mNumberOfFilesExtracted++;
 
-            if (mNumberOfFilesExtracted == mNumberOfFilesToExtract)
+            // In a solid archive each extraction also reports the entries before it, so the count
+            // can pass the total.
+            if (mNumberOfFilesExtracted >= mNumberOfFilesToExtract)
             {
                 mAllFilesExtracted.Set();
             }
