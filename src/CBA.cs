@@ -121,14 +121,11 @@ namespace PelsaNo.ComicBookArchiveReader
 
         public void Dispose()
         {
-            if (Directory.Exists(mFolder))
+            // Drops every page's cached full image and thumbnail.
+            foreach (PageItem pg in mPages)
             {
-                // If the Cache folder has Cached items, iterate through them and delete them.
-                foreach (PageItem pg in mPages)
-                {
-                    pg.DeleteCache();
-                    pg.DeleteThumbnail();
-                }
+                pg.DeleteCache();
+                pg.DeleteThumbnail();
             }
         }
     }
