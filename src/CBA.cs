@@ -127,6 +127,7 @@ namespace PelsaNo.ComicBookArchiveReader
                 pg.DeleteCache();
                 pg.DeleteThumbnail();
             }
+            mAllFilesExtracted.Close();
         }
     }
 }
