@@ -225,7 +225,19 @@ namespace PelsaNo.ComicBookArchiveReader
         private void AsyncOpenFile(object obj)
         {
             string fileName = obj.ToString();
-            this.mCurrentArchive = new ComicBookArchive(fileName);
+            try
+            {
+                this.mCurrentArchive = new ComicBookArchive(fileName);
+            }
+            catch (Exception ex)
+            {
+                // A damaged or unreadable file leaves no book; the steps below still give the
+                // window back, with no pages.
+                this.Dispatcher.BeginInvoke(new EmptyHandler(delegate
+                {
+                    MessageBox.Show(this, "Unable to open Comic Book Archive, exception occurred:" + Environment.NewLine + Environment.NewLine + ex.Message, "Comic Book Archive Reader", MessageBoxButton.OK, MessageBoxImage.Warning);
+                }));
+            }
             // Reset before queuing AddItemsToWindow, so WaitOne cannot pass on a Set from an
             // earlier open.
             this.mItemsAdded.Reset();
@@ -286,32 +298,36 @@ namespace PelsaNo.ComicBookArchiveReader
             this.wrpPagesOverview.Children.RemoveRange(0, this.wrpPagesOverview.Children.Count);
             int desiredWidth = App.Settings.OverviewItemWidth;
 
-            foreach (PageItem item in this.mCurrentArchive.Pages)
+            // No book is left when the open failed.
+            if (this.mCurrentArchive != null)
             {
-                Image imSmall = new Image();
-                imSmall.Margin = new Thickness(0, 0, 0, 5);
-                imSmall.Source = item.ThumbnailImage;
-                imSmall.Width = 100;
-                imSmall.Tag = item;
-                this.lbFiles.Items.Add(imSmall);
-
-                Image imLarge = new Image();
-                imLarge.Margin = new Thickness(2);
-                imLarge.Source = item.ThumbnailImage;
-                // The overview image keeps the list item as its Tag, so a click can select the
-                // matching entry.
-                imLarge.Tag = imSmall;
-                imLarge.Width = desiredWidth;
-                imLarge.MouseDown += delegate(object o, MouseButtonEventArgs args)
+                foreach (PageItem item in this.mCurrentArchive.Pages)
                 {
-                    Image im = (Image)o;
-                    object objSmall = im.Tag;
-                    this.svwWrapContainer.Visibility = Visibility.Collapsed;
-                    this.imMain.Visibility = Visibility.Visible;
-                    this.lbFiles.ScrollIntoView(objSmall);
-                    this.lbFiles.SelectedItem = objSmall;
-                };
-                this.wrpPagesOverview.Children.Add(imLarge);
+                    Image imSmall = new Image();
+                    imSmall.Margin = new Thickness(0, 0, 0, 5);
+                    imSmall.Source = item.ThumbnailImage;
+                    imSmall.Width = 100;
+                    imSmall.Tag = item;
+                    this.lbFiles.Items.Add(imSmall);
+
+                    Image imLarge = new Image();
+                    imLarge.Margin = new Thickness(2);
+                    imLarge.Source = item.ThumbnailImage;
+                    // The overview image keeps the list item as its Tag, so a click can select the
+                    // matching entry.
+                    imLarge.Tag = imSmall;
+                    imLarge.Width = desiredWidth;
+                    imLarge.MouseDown += delegate(object o, MouseButtonEventArgs args)
+                    {
+                        Image im = (Image)o;
+                        object objSmall = im.Tag;
+                        this.svwWrapContainer.Visibility = Visibility.Collapsed;
+                        this.imMain.Visibility = Visibility.Visible;
+                        this.lbFiles.ScrollIntoView(objSmall);
+                        this.lbFiles.SelectedItem = objSmall;
+                    };
+                    this.wrpPagesOverview.Children.Add(imLarge);
+                }
             }
 
             Storyboard sb = (Storyboard)this.Resources["OpenButtonOpening"];
