@@ -258,7 +258,9 @@ namespace PelsaNo.ComicBookArchiveReader
         /// </summary>
         private void OpenFile(string fileName)
         {
-            if (!File.Exists(fileName))
+            // The wait cursor stays until the worker of an earlier open has finished, so no
+            // second book is read over it.
+            if (!File.Exists(fileName) || (this.Cursor == Cursors.Wait))
             {
                 return;
             }
