@@ -272,6 +272,7 @@ namespace PelsaNo.ComicBookArchiveReader {
                 // chosen through the save dialog.
                 GenerateArchive(files, this.txtOutputFolder.Text);
             } catch (Exception ex) {
+                this.Cursor = Cursors.Arrow;
                 MessageBox.Show(this, "Unable to create Comic Book Archive, exception occurred:" + Environment.NewLine + Environment.NewLine + ex.Message, "Create Comic Book Archive", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
         }
