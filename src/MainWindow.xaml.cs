@@ -199,7 +199,7 @@ namespace PelsaNo.ComicBookArchiveReader
             this.mRotateImage.Angle -= 90;
         }
 
-        private void btnGoTo_Click(object sender, RoutedEventArgs e)
+        private void btnOpen_Click(object sender, RoutedEventArgs e)
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
 
@@ -279,7 +279,7 @@ namespace PelsaNo.ComicBookArchiveReader
                 this.CloseCurrentBook();
             }
 
-            this.btnGoto.IsEnabled = false;
+            this.btnOpen.IsEnabled = false;
             Storyboard sb = (Storyboard)this.Resources["OpenButtonOpening"];
             sb.Begin();
             this.imMain.Source = null;
@@ -334,7 +334,7 @@ namespace PelsaNo.ComicBookArchiveReader
 
             Storyboard sb = (Storyboard)this.Resources["OpenButtonOpening"];
             sb.Stop();
-            this.btnGoto.IsEnabled = true;
+            this.btnOpen.IsEnabled = true;
             // Releases AsyncOpenFile. This must stay last, or the cursor could be reset before the
             // items exist.
             this.mItemsAdded.Set();
@@ -412,7 +412,7 @@ namespace PelsaNo.ComicBookArchiveReader
         {
             Storyboard sb = (Storyboard)this.Resources["OpenButtonOpening"];
             sb.Stop();
-            this.btnGoto.IsEnabled = false;
+            this.btnOpen.IsEnabled = false;
         }
 
         /// <summary>
