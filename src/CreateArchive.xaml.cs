@@ -68,7 +68,7 @@ namespace PelsaNo.ComicBookArchiveReader {
             dialog.CreatePrompt = false;
 
             if (dialog.ShowDialog(this).Value) {
-                this.txtOutputFolder.Text = dialog.FileName;
+                this.txtOutputFile.Text = dialog.FileName;
             }
         }
 
@@ -270,7 +270,7 @@ namespace PelsaNo.ComicBookArchiveReader {
 
                 // The output path is taken from the text box as typed. It may also have been
                 // chosen through the save dialog.
-                GenerateArchive(files, this.txtOutputFolder.Text);
+                GenerateArchive(files, this.txtOutputFile.Text);
             } catch (Exception ex) {
                 this.Cursor = Cursors.Arrow;
                 MessageBox.Show(this, "Unable to create Comic Book Archive, exception occurred:" + Environment.NewLine + Environment.NewLine + ex.Message, "Create Comic Book Archive", MessageBoxButton.OK, MessageBoxImage.Warning);
