@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using SharpSevenZip;
 using SharpSevenZip.EventArguments;
 using System.IO;
@@ -55,7 +54,7 @@ namespace PelsaNo.ComicBookArchiveReader
                         if ((ext == ".png") || (ext == ".jpg") || (ext == ".bmp") || (ext == ".gif"))
                         {
                             // Duplicate entry names are skipped, so each name yields one page.
-                            if (!mFiles.Contains<string>(s))
+                            if (!mFiles.Contains(s))
                             {
                                 // Cleared before extracting so the wait below blocks until the
                                 // handler has seen every counted file.
@@ -106,9 +105,7 @@ namespace PelsaNo.ComicBookArchiveReader
             FileInfo fi = new FileInfo(u.LocalPath);
 
             // Path under a Temp folder beside the assembly, with a random name; not created here.
-            string dest = Path.Combine(Path.Combine(fi.DirectoryName, "Temp"), Path.GetRandomFileName());
-
-            return dest;
+            return Path.Combine(Path.Combine(fi.DirectoryName, "Temp"), Path.GetRandomFileName());
         }
 
         public ReadOnlyCollection<PageItem> Pages

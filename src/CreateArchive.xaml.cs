@@ -292,9 +292,8 @@ namespace PelsaNo.ComicBookArchiveReader {
             compressor.DirectoryStructure = true;
             compressor.IncludeEmptyDirectories = false;
 
-            string[] filesArray = fileNames.ToArray();
-            // The entries are written in the order of the array passed in.
-            compressor.CompressFiles(outputFileName, filesArray);
+            // The entries are written in the order of the list passed in.
+            compressor.CompressFiles(outputFileName, fileNames.ToArray());
 
             this.Cursor = Cursors.Arrow;
         }

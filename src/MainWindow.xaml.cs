@@ -212,8 +212,7 @@ namespace PelsaNo.ComicBookArchiveReader
 
             if ((bool)openFileDialog.ShowDialog())
             {
-                string fileName = openFileDialog.FileName;
-                this.OpenFile(fileName);
+                this.OpenFile(openFileDialog.FileName);
             }
 
         }
