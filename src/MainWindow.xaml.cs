@@ -384,23 +384,21 @@ namespace PelsaNo.ComicBookArchiveReader
                 item.DeleteCache();
             }
 
+            if (e.AddedItems.Count > 0)
             {
-                if (e.AddedItems.Count > 0)
-                {
-                    Image imSmall = (Image)e.AddedItems[0];
-                    // The dimmed opacity marks the current page in the list; it goes back to 1
-                    // once the page is deselected below.
-                    imSmall.Opacity = 0.5;
-                    PageItem item = (PageItem)imSmall.Tag;
-                    this.imMain.Source = item.FullImage;
-                }
+                Image imSmall = (Image)e.AddedItems[0];
+                // The dimmed opacity marks the current page in the list; it goes back to 1
+                // once the page is deselected below.
+                imSmall.Opacity = 0.5;
+                PageItem item = (PageItem)imSmall.Tag;
+                this.imMain.Source = item.FullImage;
+            }
 
-                if (e.RemovedItems.Count > 0)
+            if (e.RemovedItems.Count > 0)
+            {
+                foreach (Image im in e.RemovedItems)
                 {
-                    foreach (Image im in e.RemovedItems)
-                    {
-                        im.Opacity = 1;
-                    }
+                    im.Opacity = 1;
                 }
             }
 
